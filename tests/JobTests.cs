@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using static Play;
@@ -170,10 +169,7 @@ public class JobTests
         Load("MainGame");
         StopCrabSpawns();
         GameObject generator = Spawn(GeneratorPrefab, new Vector3(0, 2, 15));
-        CrabAI crab = Spawn(CrabManager.Instance.crabAPrefab, new Vector3(0, 1, 30));
-        crab.StartPathfinding();
-        crab.GetComponent<NavMeshAgent>().isStopped = true;
-        CrabManager.Instance.RegisterCrab(crab);
+        CrabAI crab = PlaceCrab(new Vector3(0, 1, 30));
         Engine.Run(0.5f);
         Assert.True(GeneratorManager.Instance.HasKey(generator.GetInstanceID()));
 

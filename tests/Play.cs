@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
@@ -75,6 +76,16 @@ static class Play
 
     // A clone of a prefab, placed as the program places it.
     public static T Spawn<T>(T prefab, Vector3 position) where T : UnityEngine.Object => UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+
+    // A crab as CrabManager makes one, held in place.
+    public static CrabAI PlaceCrab(Vector3 position)
+    {
+        CrabAI crab = Spawn(CrabManager.Instance.crabAPrefab, position);
+        crab.StartPathfinding();
+        crab.GetComponent<NavMeshAgent>().isStopped = true;
+        CrabManager.Instance.RegisterCrab(crab);
+        return crab;
+    }
 
     public static GameObject GeneratorPrefab => All("Spawn")[0].GetComponent<spawnGenerators>().generator;
 }

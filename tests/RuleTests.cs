@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 using static Play;
 
@@ -99,9 +98,7 @@ public class RuleTests
         StopCrabSpawns();
         // Out of the dome health neither regains nor falls for a while.
         Player.transform.position = new Vector3(0, 1, 200);
-        CrabAI crab = Spawn(CrabManager.Instance.crabAPrefab, new Vector3(0, 1, 220));
-        crab.StartPathfinding();
-        crab.GetComponent<NavMeshAgent>().isStopped = true;
+        CrabAI crab = PlaceCrab(new Vector3(0, 1, 220));
         GameObject walk = Child(crab.gameObject, "Walk"), attack = Child(crab.gameObject, "Attack");
 
         Until(() => attack.activeSelf, 1);
@@ -175,10 +172,7 @@ public class RuleTests
         Press(KeyCode.Mouse0);
         GameObject bubble = Find("Bubble(Clone)");
         GameObject generator = Spawn(GeneratorPrefab, new Vector3(0, 2, 80));
-        CrabAI crab = Spawn(CrabManager.Instance.crabAPrefab, new Vector3(0, 1, 80));
-        crab.StartPathfinding();
-        crab.GetComponent<NavMeshAgent>().isStopped = true;
-        CrabManager.Instance.RegisterCrab(crab);
+        CrabAI crab = PlaceCrab(new Vector3(0, 1, 80));
         Engine.Run(4);
         Assert.True(GeneratorManager.Instance.HasKey(generator.GetInstanceID()));
 

@@ -59,12 +59,7 @@ static class Play
     // Reads a field, private ones too, or sets it when a value is given.
     public static object Field(object target, string name, object value = null)
     {
-        Type type = target.GetType();
-        while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-        {
-            type = type.BaseType;
-        }
-        FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         if (value != null)
         {
             field.SetValue(target, value);

@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour
     {
         Shuffle(spawnPointNumber);
 
-        for (int i = 0; i < waveNum; i++)
+        for (int i = 0; i < waveNum && i < spawnPointNumber.Count; i++)
         {
             generatorSpawnLocations[spawnPointNumber[i]].spawnGen();
         }

@@ -51,6 +51,7 @@ public class Generator : MonoBehaviour
 
     public void TakeDamage(float damage)
     {
+        if (health == 0) { return; }
         health = Mathf.Clamp(health - damage, 0, 100);
 
         if (health == 0)

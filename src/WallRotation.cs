@@ -7,7 +7,7 @@ public class WallRotation : MonoBehaviour
     void Start()
     {
         tr = GetComponent<Transform>();
-        tr.rotation = Quaternion.Euler(tr.rotation.x, Random.Range(0, 359), tr.rotation.z);
+        tr.rotation = Quaternion.Euler(tr.eulerAngles.x, Random.Range(0, 359), tr.eulerAngles.z);
     }
 
 }

@@ -74,7 +74,7 @@ public class WeaponController : MonoBehaviour
     /// </summary>
     public void RefillAmmoOverTime()
     {
-        if (ammoCount != ammoMax)
+        if (ammoCount < ammoMax)
         {
             ammoRefilTimer -= Time.deltaTime;
             if (ammoRefilTimer <= 0f)

@@ -60,6 +60,15 @@ public class JobTests
             Assert.Equal(count, wave.Select(NearestSpawn).Distinct().Count());
             before = All("Generator(Clone)");
         }
+
+        // From wave 9 on, every one of the 8 areas gets a generator, and the waves go on.
+        Field(Find("GameManager").GetComponent<GameManager>(), "wave", 8);
+        foreach (float quiet in new[] { 72.6f, 79.86f })
+        {
+            Engine.Run(quiet + 0.1f);
+            Assert.Equal(8, All("Generator(Clone)").Except(before).Select(NearestSpawn).Distinct().Count());
+            before = All("Generator(Clone)");
+        }
     }
 
     [Fact]

@@ -130,6 +130,9 @@ public class RuleTests
         Engine.Run(3);
         Assert.Equal(10, weapon.ammoCount);
         Assert.Equal("Ammo:10", Text("Ammo Text"));
+        weapon.AddAmmo(2);
+        Engine.Run(3);
+        Assert.Equal(12, weapon.ammoCount);
     }
 
     [Fact]

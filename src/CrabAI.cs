@@ -2,14 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using static AITypes;
+using UnityEngine.AI;
 
 public class CrabAI : MonoBehaviour
 {
     [SerializeField] GameObject walkCrab;
     [SerializeField] GameObject attackCrab;
     
-    UnityEngine.AI.NavMeshAgent nma;
+    NavMeshAgent nma;
     bool updateTarget;
     
     bool hitPlayer;
@@ -18,7 +18,7 @@ public class CrabAI : MonoBehaviour
     [SerializeField] float health, maxHealth;
     public void StartPathfinding()
     {
-        nma = GetComponent<UnityEngine.AI.NavMeshAgent>();
+        nma = GetComponent<NavMeshAgent>();
 
         nma.SetDestination(Singleton<PlayerController>.Instance.transform.position);
 

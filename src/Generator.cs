@@ -1,5 +1,5 @@
 using UnityEngine;
-using static AITypes;
+using UnityEngine.AI;
 
 public class Generator : MonoBehaviour
 {

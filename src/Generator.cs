@@ -46,7 +46,7 @@ public class Generator : MonoBehaviour
 
     void deployZone()
     {
-        GameObject instZone = Instantiate(poluteZone, transform.position, Quaternion.identity);
+        Instantiate(poluteZone, transform.position, Quaternion.identity);
     }
 
     public void TakeDamage(float damage)

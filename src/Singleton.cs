@@ -12,7 +12,7 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         if (Instance != null)
         {
-            Debug.LogError($"An instance of {(GetType()).Name} already exists");
+            Debug.LogError($"An instance of {GetType().Name} already exists");
             Destroy(this);
             return;
         }

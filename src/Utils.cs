@@ -18,7 +18,7 @@ public static class Utils
 
     public static float GetPercentageOf(float baseNum, float percentage) 
     { 
-        return baseNum * GIZMO_DISK_THICKNESS * percentage;
+        return baseNum * 0.01f * percentage;
     }
 
     public static int GetPercentageOf(int baseNum, int percentage)

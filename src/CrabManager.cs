@@ -71,8 +71,8 @@ public class CrabManager : Singleton<CrabManager>
 
         return go;
     }
-    public bool HasKey(int crabAI)
+    public bool HasKey(int crabID)
     {
-        return crabs.ContainsKey(crabAI);
+        return crabs.ContainsKey(crabID);
     }
 }
